@@ -25,9 +25,7 @@ namespace ConvertVideo
             {
                 for (int i = 0 ; i < args.Length; i++)
                 {
-                    // Arguments are joined with no separator, so "C:\My" "clip.mp4" becomes
-                    // "C:\Myclip.mp4"; a path with spaces must be quoted as one argument.
-                    path += args[i];
+                    path += (i == 0 ? "" : " ") + args[i];
                 }
             }
             result = ConvertToStream(path);
