@@ -78,7 +78,8 @@ namespace ConvertVideo.Tests
         [Fact]
         public void SendsOnlyTextAfterDriveAsFilePath()
         {
-            Assert.Equal("clip.mp4", Uploaded(Path.Combine(folder, @"C:\clip.mp4"), "", Path.Combine(folder, @"C:\clip.mp4")));
+            string path = Path.Combine(folder, @"C:\clip.mp4");
+            Assert.Equal("clip.mp4", Uploaded(path, "", path));
         }
 
         [Fact]
