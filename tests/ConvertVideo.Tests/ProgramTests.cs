@@ -15,11 +15,11 @@ namespace ConvertVideo.Tests
     {
         private readonly string folder = Directory.CreateTempSubdirectory().FullName;
         private readonly byte[] video = { 0, 1, 2, 250, 255 };
+        private static readonly string endPoint = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "ConvertVideo.dll.config"))
+            .Descendants("add").First().Attribute("value").Value;
 
         private static (string output, JObject body) Run(string input, int status, params string[] args)
         {
-            string endPoint = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "ConvertVideo.dll.config"))
-                .Descendants("add").First().Attribute("value").Value;
             using HttpListener listener = new HttpListener();
             listener.Prefixes.Add(endPoint + "/");
             listener.Start();
