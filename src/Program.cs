@@ -74,8 +74,9 @@ namespace ConvertVideo
                 response.EnsureSuccessStatusCode();
                 return response.IsSuccessStatusCode;
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                Console.Error.WriteLine(exception.Message);
                 return false;
             }
         }
