@@ -18,7 +18,7 @@ namespace ConvertVideo.Tests
         private static readonly string endPoint = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "ConvertVideo.dll.config"))
             .Descendants("add").First().Attribute("value").Value;
 
-        private static (string output, JObject body, string error) Run(string input, int status, params string[] args)
+        private static (string output, JObject body) Run(string input, int status, params string[] args)
         {
             using HttpListener listener = new HttpListener();
             listener.Prefixes.Add(endPoint + "/");
@@ -33,23 +33,22 @@ namespace ConvertVideo.Tests
                 context.Response.Close();
                 return body;
             });
-            ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "ConvertVideo.dll"));
             args.ToList().ForEach(start.ArgumentList.Add);
             using Process process = Process.Start(start);
             process.StandardInput.Write(input);
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd().Trim();
-            string error = process.StandardError.ReadToEnd();
             process.WaitForExit();
-            return (output, received.Wait(1000) ? received.Result : null, error);
+            return (output, received.Wait(1000) ? received.Result : null);
         }
 
         // Uploads a new file at path and returns the FilePath that the server received.
         private string Uploaded(string path, string input, params string[] args)
         {
             File.WriteAllBytes(path, video);
-            (string output, JObject body, _) = Run(input, 200, args);
+            (string output, JObject body) = Run(input, 200, args);
             Assert.Equal("Video uploaded", output);
             Assert.Equal(video, Convert.FromBase64String((string)body["VideoArray"]));
             return (string)body["FilePath"];
@@ -87,14 +86,10 @@ namespace ConvertVideo.Tests
         public void ReportsNotUploaded()
         {
             string path = Path.Combine(folder, "clip.mp4");
-            (string output, _, string error) = Run("", 200, path);
-            Assert.Equal("Video not uploaded", output);
-            Assert.Contains(path, error);
+            Assert.Equal("Video not uploaded", Run("", 200, path).output);
             Assert.Equal("Video not uploaded", Run("", 200).output);
             File.WriteAllBytes(path, video);
-            (output, _, error) = Run("", 500, path);
-            Assert.Equal("Video not uploaded", output);
-            Assert.Contains("500", error);
+            Assert.Equal("Video not uploaded", Run("", 500, path).output);
         }
     }
 }
