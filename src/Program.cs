@@ -14,7 +14,6 @@ namespace ConvertVideo
         static void Main(string[] args)
         {
             string path = "";
-            bool result;
             if (args.Length == 0)
             {
                 // ReadLine returns null at end of input; the null then throws inside
@@ -28,8 +27,7 @@ namespace ConvertVideo
                     path += (i == 0 ? "" : " ") + args[i];
                 }
             }
-            result = ConvertToStream(path);
-            if(result)
+            if(ConvertToStream(path))
             {
                 Console.WriteLine("Video uploaded");
             }
